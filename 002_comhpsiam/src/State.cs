@@ -225,7 +225,7 @@ namespace com.hp.siam
                             // A Managed value of 0 means unmanaged and any other value means
                             // managed. If the read throws, the flag stays unset and the read is
                             // tried again next time.
-                            if (WinRegistry.Read(Microsoft.Win32.RegistryHive.LocalMachine, string.Format("SOFTWARE\\HP\\SIAM\\SCCM\\{0}", RegisteredProviderCorrelationIdentifier), "Managed") == 0)
+                            if ((int)WinRegistry.Read(Microsoft.Win32.RegistryHive.LocalMachine, string.Format("SOFTWARE\\HP\\SIAM\\SCCM\\{0}", RegisteredProviderCorrelationIdentifier), "Managed") == 0)
                             {
                                 _state = FunctionalState.Unmanaged;
                             }

@@ -8,7 +8,6 @@ using System.Security.Principal;
 using System.Management;
 using Microsoft.Win32;
 using System.Security.Cryptography;
-using HP.ClientManagement;
 
 using com.hp.siam.core;
 
@@ -52,7 +51,7 @@ namespace com.hp.siam
                 State.logger.verbose("UpdateTPMFirmware(), sTpmConfigPath='{0}'", sTPM_configPath);
                 if (!string.IsNullOrEmpty(sTPM_configPath))
                 {
-                    if (ValidateSignature.IsValidSignature(sTPM_configPath))
+                    if (ValidateSignature.CheckIfSignedByHP(sTPM_configPath))
                     {
                         // EncodedBap is filled by SiamDirective.Create from an exec parameter
                         // marked encodedbap. A null or malformed value makes FromBase64String
@@ -74,7 +73,7 @@ namespace com.hp.siam
                         string sFileINF = System.IO.Path.GetDirectoryName(sTPM_configPath) + "\\TPMFW\\" + sFirmwareFile;               
                         // A double quote would close the quoted /f argument early, so such names
                         // get the same error as an unsigned file.
-                        if (sFileINF.IndexOf('"') < 0 && ValidateSignature.IsValidSignature(sFileINF)) {
+                        if (sFileINF.IndexOf('"') < 0 && ValidateSignature.CheckIfSignedByHP(sFileINF)) {
                             // now we can update the TPM Firmware             
                             Process pProcess = new Process();
                             pProcess.StartInfo.FileName = sTPM_configPath;
