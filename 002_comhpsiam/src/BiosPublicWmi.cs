@@ -149,6 +149,14 @@ namespace com.hp.siam {
 		/// <param name="sClass">Output: Class of the HPBIOS_BIOSSetting derived object (as per HP_BIOSSetting.__CLASS)</param>
 		/// <returns>Disposition code of the operation.</returns>
 		public ItemDispositionCode GetBiosSettingValueAndClass ( string sName, out object oValue, out string sClass) {
+			return GetDispositionCode (GetBiosSettingValueAndClassStatus (sName, out oValue, out sClass));
+		}
+
+		/// <summary>
+		/// Private worker of GetBiosSettingValueAndClass that returns the status code itself, so the
+		/// overloads map it once to a disposition code and keep it as their subcode.
+		/// </summary>
+		private int GetBiosSettingValueAndClassStatus ( string sName, out object oValue, out string sClass) {
 			State.logger.tracein("sName = {0}", sName);
 			int iRet = 0;
 			oValue = null;
@@ -170,7 +178,7 @@ namespace com.hp.siam {
 				iRet = (int)INTERNAL_ERRROR.MgmtException;
 			}
 			State.logger.traceout ("iRet = {0}.", iRet);
-			return GetDispositionCode (iRet);
+			return iRet;
 		}
 
 		/// <summary>
@@ -185,7 +193,7 @@ namespace com.hp.siam {
 			sValue = "";
 			object oValue;
 			string sClass;
-			iRet = (int)GetBiosSettingValueAndClass (sName, out oValue, out sClass);
+			iRet = GetBiosSettingValueAndClassStatus (sName, out oValue, out sClass);
 			if (iRet == 0) {
 				if (sClass == CLASS_STRING || sClass == CLASS_ENUMERATION) {
 					sValue = (string)oValue;
@@ -221,7 +229,7 @@ namespace com.hp.siam {
 
             object oValue;
             string sClass;
-            iRet = (int) GetBiosSettingValueAndClass (sName, out oValue, out sClass);
+            iRet = GetBiosSettingValueAndClassStatus (sName, out oValue, out sClass);
 
             if ( iRet == 0 ) {
                 if ( sClass == CLASS_STRING || sClass == CLASS_ENUMERATION || sClass == CLASS_INTEGER) {
@@ -252,7 +260,7 @@ namespace com.hp.siam {
 			iValue = 0;
 			object oValue;
 			string sClass;
-			iRet = (int)GetBiosSettingValueAndClass (sName, out oValue, out sClass);
+			iRet = GetBiosSettingValueAndClassStatus (sName, out oValue, out sClass);
 			if (iRet == 0) {
 				if ( sClass == CLASS_INTEGER) {
 					iValue = Convert.ToInt32 ((string)oValue);
