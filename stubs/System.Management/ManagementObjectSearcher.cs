@@ -34,7 +34,8 @@ namespace System.Management
             }
             string sClass = m.Groups[1].Value;
 
-            string sFile = Path.Combine(Path.GetDirectoryName(typeof(ManagementObjectSearcher).Assembly.Location),
+            // CodeBase, not Location: a test runner may run a shadow copy of this assembly.
+            string sFile = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ManagementObjectSearcher).Assembly.CodeBase).LocalPath),
                 m_sScope.Replace('\\', '/') + ".xml");
             if (!File.Exists(sFile))
             {
