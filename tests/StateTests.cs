@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using com.hp.siam.core;
 using com.hp.siam.models;
 using Microsoft.Win32;
@@ -58,11 +59,13 @@ namespace com.hp.siam.Tests
         public void ManagedModeIsWrittenToTheRegistryAndReadBack()
         {
             string sKeyPath = @"SOFTWARE\HP\SIAM\SCCM\" + Registration.CorrelationId;
-            SiamExec exec = new SiamExec() { Method = "SetManaged", Parameters = new SiamExecParameters() };
-            exec.Parameters.Add(new SiamExecParameter() { Name = "managed", Value = "True" });
+            List<SiamDirective> directives;
+            bool withRollback;
+            new DocumentParser().DecodeRequestDirectives("<si:exec xmlns:si=\"http://frameworks.example/siam\"><si:methods><si:method name=\"SetManaged\">"
+                + "<si:params><si:param name=\"managed\">True</si:param></si:params></si:method></si:methods></si:exec>", out directives, out withRollback);
             try
             {
-                Assert.True(State.managedMode.SetComponentManagedMode(exec, Registration.CorrelationId));
+                Assert.True(State.managedMode.SetComponentManagedMode((SiamExec)directives[0], Registration.CorrelationId));
                 Assert.Equal(1, WinRegistry.Read(RegistryHive.LocalMachine, sKeyPath, "Managed"));
 
                 // The getter takes the registry's word over the state set in this process.
