@@ -39,6 +39,8 @@ namespace com.hp.siam.Tests
             string[] asValues;
             int iSubcode;
             string sSubcodeInfo;
+            object oValue;
+            string sClass;
 
             Assert.Equal(ItemDispositionCode.Success, State.wmi.GetBiosSettingValue("Asset Tracking Number", out sValue));
             Assert.Equal("ASSET-0042", sValue);
@@ -52,6 +54,9 @@ namespace com.hp.siam.Tests
             Assert.Equal("5", sValue);
             Assert.Equal(0, iSubcode);
             Assert.Equal("Operation succeeded.", sSubcodeInfo);
+            Assert.Equal(ItemDispositionCode.Success, State.wmi.GetBiosSettingValueAndClass("Setup Password", out oValue, out sClass));
+            Assert.Equal("HPBIOS_BIOSPassword", sClass);
+            Assert.Equal("", oValue);
         }
 
         [Fact]
