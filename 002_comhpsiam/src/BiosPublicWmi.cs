@@ -371,7 +371,7 @@ namespace com.hp.siam {
                     if (ValidateSignature.CheckIfSignedByHP(bcuPath))//returns true if bcu is validly signed
                     {
                         byte[] passwordbyte = Convert.FromBase64String(EncodedBap);
-                        string tempFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\TEMP";
+                        string tempFolder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
                         if (!Directory.Exists(tempFolder))
                         {
                             Directory.CreateDirectory(tempFolder);
@@ -387,6 +387,7 @@ namespace com.hp.siam {
                         BiosProcess.WaitForExit();
                         State.logger.verbose("BiosConfigUtility returned exit code: {0}", BiosProcess.ExitCode);
                         iRet = BiosProcess.ExitCode;
+                        BiosProcess.Dispose();
                     }
                     else
                     {
@@ -448,7 +449,7 @@ namespace com.hp.siam {
 
                         byte[] currentpasswordbyte = Convert.FromBase64String(EncodedBap);
                         byte[] newpasswordbyte = Convert.FromBase64String(sValue);
-                        string tempFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\TEMP";
+                        string tempFolder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
                         Process BiosProcess = new Process();
                         BiosProcess.StartInfo.FileName = bcuPath;
 
@@ -488,6 +489,7 @@ namespace com.hp.siam {
                         BiosProcess.WaitForExit();
                         State.logger.verbose("BiosConfigUtility returned exit code: {0}", BiosProcess.ExitCode);
                         iRet = BiosProcess.ExitCode;
+                        BiosProcess.Dispose();
                     }
                     else
                     {
@@ -552,7 +554,7 @@ namespace com.hp.siam {
                 } else if ( !string.IsNullOrEmpty(bcuPath)) {
                     if ( ValidateSignature.CheckIfSignedByHP( bcuPath)) {//returns true if bcu is validly signed
                         byte[] passwordbyte = Convert.FromBase64String(EncodedBap);
-                        string tempFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)+"\\TEMP";
+                        string tempFolder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
                         if(!Directory.Exists(tempFolder))
                         {
                            Directory.CreateDirectory(tempFolder);
@@ -568,6 +570,7 @@ namespace com.hp.siam {
                         BiosProcess.WaitForExit ();
                         State.logger.verbose ("BiosConfigUtility returned exit code: {0}", BiosProcess.ExitCode);
                         iRet = BiosProcess.ExitCode;
+                        BiosProcess.Dispose();
                     } else {
                         State.logger.error ( "BiosConfigUtility is not validly signed by HP.  Will not attempt to update setting {0}.", sName);
                         iRet = (int)INTERNAL_ERRROR.UnsignedBCU;

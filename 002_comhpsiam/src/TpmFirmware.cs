@@ -58,7 +58,7 @@ namespace com.hp.siam
                         // throw, and the exception reaches the caller after the finally runs.
                         byte[] bap_bytes = System.Convert.FromBase64String(State.wmi.EncodedBap);
     
-                        string sFolderTemp = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\TEMP";
+                        string sFolderTemp = System.IO.Path.GetTempPath().TrimEnd(System.IO.Path.DirectorySeparatorChar);
                         if (!System.IO.Directory.Exists(sFolderTemp))
                         {
                                 System.IO.Directory.CreateDirectory(sFolderTemp);      //create temp folder if does not exists
@@ -88,6 +88,7 @@ namespace com.hp.siam
                                     
                             State.logger.verbose("TPMConfig utility returned exit code: 0x{0:X4}", pProcess.ExitCode);
                             iRet = pProcess.ExitCode;
+                            pProcess.Dispose();
                         }
                         else
                         {
