@@ -103,24 +103,57 @@ namespace com.hp.siam.Tests
         {
             string sResponse;
             SiamGetResponse get = new SiamGetResponse() { responses = new List<SiamGetItemResponse> {
-                new SiamGetItemResponse() { Name = "Wake On LAN", Code = 0, Info = "OK", Subcode = 0, SubcodeInfo = "done", Value = "Enable" } } };
+                new SiamGetItemResponse() { Name = "Asset Tracking Number", Code = 0, Info = "OK", Subcode = 0, SubcodeInfo = "done", Value = "R&D <Lab 2>" } } };
             Assert.Equal(DocumentDispositionCode.Success, get.toXml(DocumentDispositionCode.FailedSecurityError, out sResponse));
             XmlNode item = Parse(sResponse, "si:get_response/si:values/si:get_response_value");
-            AssertItem(item, "Wake On LAN", "0", "OK", "0", "done");
-            Assert.Equal("Enable", item.InnerText);
+            AssertItem(item, "Asset Tracking Number", "0", "OK", "0", "done");
+            Assert.Equal("R&D <Lab 2>", item.InnerText);
 
             SiamPutResponse put = new SiamPutResponse() { responses = new List<SiamPutItemResponse> {
-                new SiamPutItemResponse() { Name = "Asset", Code = 6, Info = "System error.", Subcode = -4, SubcodeInfo = "no tool" } } };
+                new SiamPutItemResponse() { Name = "Asset", Code = 6, Info = "Use \"A-1\" & <no spaces>", Subcode = -4, SubcodeInfo = "no tool" } } };
             Assert.Equal(DocumentDispositionCode.Success, put.toXml(DocumentDispositionCode.FailedSecurityError, out sResponse));
-            AssertItem(Parse(sResponse, "si:put_response/si:values/si:put_response_value"), "Asset", "6", "System error.", "-4", "no tool");
+            AssertItem(Parse(sResponse, "si:put_response/si:values/si:put_response_value"), "Asset", "6", "Use \"A-1\" & <no spaces>", "-4", "no tool");
 
             SiamExecResponse exec = new SiamExecResponse() { responses = new List<SiamExecResponseMethodItem> {
                 new SiamExecResponseMethodItem() { Method = "UpdateTPMFirmware", Code = 6, Info = "failed", Subcode = -104, SubcodeInfo = "missing",
-                    Parameters = new List<SiamExecParameter> { new SiamExecParameter() { Name = "file", Value = "fw.bin" } } } } };
+                    Parameters = new List<SiamExecParameter> { new SiamExecParameter() { Name = "file", Value = "R&D.bin" } } } } };
             Assert.Equal(DocumentDispositionCode.Success, exec.toXml(DocumentDispositionCode.FailedSecurityError, out sResponse));
             XmlNode method = Parse(sResponse, "si:exec_response/si:methods/si:method");
             AssertItem(method, "UpdateTPMFirmware", "6", "failed", "-104", "missing");
-            Assert.Equal("fw.bin", method.SelectSingleNode("*/*[@name='file']").InnerText);
+            Assert.Equal("R&D.bin", method.SelectSingleNode("*/*[@name='file']").InnerText);
+        }
+
+        private static SiamDirective DecodeExec(string sParams)
+        {
+            List<SiamDirective> directives;
+            bool withRollback;
+            Assert.Equal(DocumentDispositionCode.Success, Decode("<si:exec xmlns:si=\"http://frameworks.example/siam\"><si:methods><si:method name=\"SetManaged\"><si:params>"
+                + sParams + "</si:params></si:method></si:methods></si:exec>", out directives, out withRollback));
+            return directives[0];
+        }
+
+        private static SiamPutResponse PutResponse(string sName)
+        {
+            return new SiamPutResponse() { responses = new List<SiamPutItemResponse> { new SiamPutItemResponse() { Name = sName, Code = 0, Info = "OK" } } };
+        }
+
+        [Fact]
+        public void ExecParametersAndResponsesCompareByTheirItems()
+        {
+            const string A = "<si:param name=\"mode\">True</si:param>";
+            const string B = "<si:param name=\"file\">fw.bin</si:param>";
+            SiamDirective aa = DecodeExec(A + A), ab = DecodeExec(A + B), ba = DecodeExec(B + A);
+            Assert.False(aa.Equals(ab));
+            Assert.False(ab.Equals(aa));
+            Assert.True(ab.Equals(ba));
+            Assert.Equal(ab.GetHashCode(), ba.GetHashCode());
+
+            Assert.True(PutResponse("Asset").Equals(PutResponse("Asset")));
+            Assert.Equal(PutResponse("Asset").GetHashCode(), PutResponse("Asset").GetHashCode());
+            Assert.False(PutResponse("Asset").Equals(PutResponse("Boot Order")));
+            Assert.False(PutResponse("Asset").Equals(null));
+            Assert.False(PutResponse("Asset").Equals(new SiamGetResponse() { responses = new List<SiamGetItemResponse>() }));
+            Assert.Single(new HashSet<SiamPutItemResponse> { new SiamPutItemResponse() { Code = 1 }, new SiamPutItemResponse() { Code = 1 } });
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 using System.Linq;
+using System.Security;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -10,7 +11,7 @@ namespace com.hp.siam.models
 {
     /// <summary>
     /// One method's result in an exec response. Equality compares Method, Code and Info by value
-    /// and the Parameters list by reference; Subcode and SubcodeInfo are ignored.
+    /// and the Parameters list item by item; Subcode and SubcodeInfo are ignored.
     /// </summary>
     public class SiamExecResponseMethodItem : IEquatable<SiamExecResponseMethodItem>
     {
@@ -23,7 +24,7 @@ namespace com.hp.siam.models
 
         public bool Equals(SiamExecResponseMethodItem other)
         {
-            return this.Method == other.Method && this.Parameters == other.Parameters && this.Code == other.Code && this.Info == other.Info;
+            return !ReferenceEquals(other, null) && this.Method == other.Method && SiamDirective.SameItems(this.Parameters, other.Parameters) && this.Code == other.Code && this.Info == other.Info;
         }
 
         public override bool Equals(Object obj)
@@ -33,8 +34,8 @@ namespace com.hp.siam.models
 
         public override int GetHashCode()
         {
-            // Method, Parameters and Info must all be non-null for hashing.
-            return (((((unchecked (17 * 23) + this.Method.GetHashCode()) * 23) + this.Parameters.GetHashCode()) * 23 + this.Code.GetHashCode()) * 23 + this.Info.GetHashCode());
+            // Info must be non-null for hashing; a null Method adds nothing.
+            return (((((unchecked (17 * 23) + (this.Method == null ? 0 : this.Method.GetHashCode())) * 23) + SiamDirective.ItemsHash(this.Parameters)) * 23 + this.Code.GetHashCode()) * 23 + this.Info.GetHashCode());
         }
 
         public static bool operator != (SiamExecResponseMethodItem a, SiamExecResponseMethodItem b) { return !(a == b); }
@@ -83,6 +84,28 @@ namespace com.hp.siam.models
         public abstract bool Equals(SiamDirective other);
 
         public abstract override int GetHashCode();
+
+        /// <summary>
+        /// True when both lists are null or hold equal items in the same order.
+        /// </summary>
+        internal static bool SameItems<T>(List<T> a, List<T> b)
+        {
+            return ReferenceEquals(a, b) || (a != null && b != null && a.SequenceEqual(b));
+        }
+
+        /// <summary>
+        /// Hashes the items in order, so lists equal under SameItems hash alike.
+        /// </summary>
+        internal static int ItemsHash<T>(List<T> items)
+        {
+            int hash = 17;
+            if (items != null) {
+                foreach (T item in items) {
+                    hash = unchecked (hash * 23 + item.GetHashCode());
+                }
+            }
+            return hash;
+        }
 
         /// <summary>
         /// Returns the signature placed in the response for the XML
@@ -205,7 +228,7 @@ namespace com.hp.siam.models
         public override bool Equals(SiamDirective other)
         {
             var o = other as SiamExec;
-            return this.Method == o.Method && this.Parameters == o.Parameters;
+            return !ReferenceEquals(o, null) && this.Method == o.Method && this.Parameters == o.Parameters;
         }
 
         public override bool Equals(Object other)
@@ -237,7 +260,8 @@ namespace com.hp.siam.models
 
         public bool Equals(SiamExecParameter other)
         {
-            return this.Name == other.Name
+            return !ReferenceEquals(other, null)
+                && this.Name == other.Name
                 && this.InterpretAs == other.InterpretAs
                 && other.Value == this.Value;
         }
@@ -291,7 +315,7 @@ namespace com.hp.siam.models
             }
             else
             {
-                return String.Format(" subcode_info=\"{0}\" ", r.SubcodeInfo);
+                return String.Format(" subcode_info=\"{0}\" ", SecurityElement.Escape(r.SubcodeInfo));
             }
         }
 
@@ -321,19 +345,19 @@ namespace com.hp.siam.models
 
                 foreach (var r in this.responses) {
 
-                    // Attributes and values are concatenated as is, so they must not contain
-                    // quotes, ampersands or angle brackets.
-                    sb.Append("<si:method name=\"" + r.Method + "\" code=\"" + r.Code + "\" info=\"" + r.Info + "\" " + makeSubcodeString(r) + makeSubcodeInfoString(r) + "> \n");
+                    // Text attributes and values are XML-escaped, so quotes, ampersands or angle
+                    // brackets stay inside their attribute or element.
+                    sb.Append("<si:method name=\"" + SecurityElement.Escape(r.Method) + "\" code=\"" + r.Code + "\" info=\"" + SecurityElement.Escape(r.Info) + "\" " + makeSubcodeString(r) + makeSubcodeInfoString(r) + "> \n");
                     // A null Parameters omits si:params; an empty list writes an empty element.
                     if (r.Parameters != null) {
                         sb.Append("<si:params>");
                         foreach (var Param in r.Parameters) {
-                            sb.Append("<si:param name=\"" + Param.Name + "\"");
+                            sb.Append("<si:param name=\"" + SecurityElement.Escape(Param.Name) + "\"");
                             if (Param.InterpretAs != null) {
-                                sb.Append(" interpretAs=\"" + Param.InterpretAs + "\"");
+                                sb.Append(" interpretAs=\"" + SecurityElement.Escape(Param.InterpretAs) + "\"");
                             }
                             sb.Append(">");
-                            sb.Append(Param.Value);
+                            sb.Append(SecurityElement.Escape(Param.Value));
                             sb.Append("</si:param>\n");
                         }
                         sb.Append("</si:params>");
@@ -358,7 +382,8 @@ namespace com.hp.siam.models
 
         public override bool Equals(SiamDirective other)
         {
-            return (other as SiamExecResponse).responses == this.responses;
+            var o = other as SiamExecResponse;
+            return !ReferenceEquals(o, null) && SameItems(o.responses, this.responses);
         }
 
         public override bool Equals(Object obj)
@@ -368,7 +393,7 @@ namespace com.hp.siam.models
 
         public override int GetHashCode()
         {
-            return unchecked (17 * 23) + this.responses.GetHashCode();
+            return unchecked (17 * 23) + ItemsHash(this.responses);
         }
 
         public static bool operator != (SiamExecResponse a, SiamExecResponse b) { return !(a == b); }
@@ -391,7 +416,7 @@ namespace com.hp.siam.models
         public override bool Equals(SiamDirective other)
         {
             var o = other as SiamGet;
-            return this.Name == o.Name && this.MaxValueLength == o.MaxValueLength;
+            return !ReferenceEquals(o, null) && this.Name == o.Name && this.MaxValueLength == o.MaxValueLength;
         }
 
         public override bool Equals(Object obj)
@@ -428,7 +453,8 @@ namespace com.hp.siam.models
 
         public bool Equals(SiamGetItemResponse other)
         {
-            return this.Name == other.Name
+            return !ReferenceEquals(other, null)
+                && this.Name == other.Name
                 && this.Code == other.Code
                 && this.Info == other.Info
                 && this.InterpretAs == other.InterpretAs
@@ -441,13 +467,15 @@ namespace com.hp.siam.models
         }
 
         /// <summary>
-        /// Info and InterpretAs are hashed only when set; Name and Value must be non-null.
+        /// Name, Info and InterpretAs are hashed only when set; Value must be non-null.
         /// </summary>
         public override int GetHashCode()
         {
             unchecked {
                 int hash = 17;
-                hash = hash * 23 + this.Name.GetHashCode();
+                if (this.Name != null) {
+                    hash = hash * 23 + this.Name.GetHashCode();
+                }
                 hash = hash * 23 + this.Code.GetHashCode();
                 if (this.Info != null) {
                     hash = hash * 23 + this.Info.GetHashCode();
@@ -485,7 +513,7 @@ namespace com.hp.siam.models
             }
             else
             {
-                return String.Format("subcode_info=\"{0}\" ", r.SubcodeInfo);
+                return String.Format("subcode_info=\"{0}\" ", SecurityElement.Escape(r.SubcodeInfo));
             }
         }
 
@@ -509,16 +537,16 @@ namespace com.hp.siam.models
                 sb.Append("<si:values>\n");
                 foreach (var r in this.responses) {
                     // Attribute order is name, code, info, subcode, subcode_info, interpretAs. The
-                    // value becomes the element text without escaping.
+                    // value becomes the element text; text is XML-escaped.
                     sb.Append("<si:get_response_value " +
-                                   " name=\"" + r.Name + "\"" +
+                                   " name=\"" + SecurityElement.Escape(r.Name) + "\"" +
                                    " code=\"" + r.Code + "\"" +
-                                   " info=\"" + r.Info + "\" " +
+                                   " info=\"" + SecurityElement.Escape(r.Info) + "\" " +
                                    makeSubcodeString(r) +
                                    makeSubcodeInfoString(r) +
-                                   ((r.InterpretAs == null) ? "" : "interpretAs=\"" + r.InterpretAs + "\" ") +
+                                   ((r.InterpretAs == null) ? "" : "interpretAs=\"" + SecurityElement.Escape(r.InterpretAs) + "\" ") +
                                    ">" +
-                                    r.Value +
+                                    SecurityElement.Escape(r.Value) +
                               "</si:get_response_value>\n");
                 }
                 sb.Append("</si:values>");
@@ -539,7 +567,8 @@ namespace com.hp.siam.models
 
         public override bool Equals(SiamDirective other)
         {
-            return (other as SiamGetResponse).responses == this.responses;
+            var o = other as SiamGetResponse;
+            return !ReferenceEquals(o, null) && SameItems(o.responses, this.responses);
         }
 
         public override bool Equals(Object obj)
@@ -549,7 +578,7 @@ namespace com.hp.siam.models
 
         public override int GetHashCode()
         {
-            return unchecked (17 * 23) + this.responses.GetHashCode();
+            return unchecked (17 * 23) + ItemsHash(this.responses);
         }
 
         public static bool operator != (SiamGetResponse a, SiamGetResponse b) { return !(a == b); }
@@ -573,7 +602,7 @@ namespace com.hp.siam.models
         public override bool Equals(SiamDirective other)
         {
             var o = other as SiamPut;
-            return this.Name == o.Name && this.Value == o.Value && this.InterpretAs == o.InterpretAs;
+            return !ReferenceEquals(o, null) && this.Name == o.Name && this.Value == o.Value && this.InterpretAs == o.InterpretAs;
         }
 
         public override bool Equals(Object obj)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace com.hp.siam.models
 {
     /// <summary>
-    /// Equality ignores order: same count and no item of other missing from this.
+    /// Equality ignores order: the same items, each as many times in both.
     /// </summary>
     public class SiamExecParameters : List<SiamExecParameter>, System.IEquatable<SiamExecParameters>
     {
@@ -13,9 +13,9 @@ namespace com.hp.siam.models
             {
                 return false;
             }
-            // Except works on distinct items, so with duplicates, lists like [a,a,b] and [a,b,b]
-            // have equal counts and no missing items and compare equal.
-            return Count == other.Count && !System.Linq.Enumerable.Any(System.Linq.Enumerable.Except(other, this));
+            // With equal counts, every item of this occurring as often in other means the lists
+            // hold the same items, so [a,a,b] and [a,b,b] are unequal either way round.
+            return Count == other.Count && !System.Linq.Enumerable.Any(this, p => System.Linq.Enumerable.Count(this, q => q == p) != System.Linq.Enumerable.Count(other, q => q == p));
         }
 
         public override bool Equals(object obj)
@@ -26,11 +26,11 @@ namespace com.hp.siam.models
         public override int GetHashCode()
         {
             int hash = 17;
-            // The hash depends on item order, so two lists equal under the order-free Equals can
-            // hash differently.
+            // The item hashes are added, so the hash does not depend on item order, matching the
+            // order-free Equals.
             foreach (SiamExecParameter p in this)
             {
-                hash = hash * 23 + p.GetHashCode();
+                hash = hash + p.GetHashCode();
             }
             return hash;
         }

@@ -32,12 +32,13 @@ namespace com.hp.siam.models
         public override int GetHashCode()
         {
             int hash = 17;
-            // Name has no null check here, so a response with a null Name throws from GetHashCode
-            // though Equals accepts it.
-            hash = hash * 23 + Name.GetHashCode();
+            // Null Name, Info or InterpretAs is skipped rather than hashed, keeping nulls out of
+            // the hash while still agreeing with Equals.
+            if (Name != null)
+            {
+                hash = hash * 23 + Name.GetHashCode();
+            }
             hash = hash * 23 + Code.GetHashCode();
-            // Null Info or InterpretAs is skipped rather than hashed, keeping nulls out of the
-            // hash while still agreeing with Equals.
             if (Info != null)
             {
                 hash = hash * 23 + Info.GetHashCode();

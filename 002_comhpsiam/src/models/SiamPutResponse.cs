@@ -10,23 +10,20 @@ namespace com.hp.siam.models
 
         public override bool Equals(SiamDirective other)
         {
-            // This compares the two list references, not their items, so separately built lists
-            // with equal items are unequal. The cast throws when other is a different directive
-            // type.
-            return ((SiamPutResponse)other).responses == this.responses;
+            // The lists are compared item by item; another directive type or null is unequal.
+            var o = other as SiamPutResponse;
+            return !ReferenceEquals(o, null) && SameItems(o.responses, this.responses);
         }
 
         public override bool Equals(object obj)
         {
-            // A non-SiamPutResponse argument becomes null here and reaches the cast above as null,
-            // which then throws on member access.
             return Equals(obj as SiamPutResponse);
         }
 
         public override int GetHashCode()
         {
-            // The hash follows the list reference, matching the reference comparison in Equals.
-            return unchecked(17 * 23) + responses.GetHashCode();
+            // The hash follows the list's items, matching the item comparison in Equals.
+            return unchecked(17 * 23) + ItemsHash(responses);
         }
 
         public static bool operator !=(SiamPutResponse a, SiamPutResponse b)
@@ -43,7 +40,7 @@ namespace com.hp.siam.models
         {
             // The attribute text ends in a space so it can be concatenated directly before the
             // next attribute; empty or null info adds nothing.
-            return string.IsNullOrEmpty(r.SubcodeInfo) ? "" : string.Format("subcode_info=\"{0}\" ", r.SubcodeInfo);
+            return string.IsNullOrEmpty(r.SubcodeInfo) ? "" : string.Format("subcode_info=\"{0}\" ", System.Security.SecurityElement.Escape(r.SubcodeInfo));
         }
 
         private string makeSubcodeString(SiamPutItemResponse r)
@@ -65,9 +62,9 @@ namespace com.hp.siam.models
                 values.Append("<si:values>\n");
                 foreach (SiamPutItemResponse r in responses)
                 {
-                    // Attribute values are concatenated without XML escaping, so quotes or angle
-                    // brackets in Name, Info or InterpretAs pass straight into the markup.
-                    values.Append("<si:put_response_value  name=\"" + r.Name + "\" code=\"" + r.Code + "\" info=\"" + r.Info + "\" " + makeSubcodeString(r) + makeSubcodeInfoString(r) + (r.InterpretAs != null ? "interpretAs=\"" + r.InterpretAs + "\" " : "") + "/>\n");
+                    // Text attribute values are XML-escaped, so quotes, ampersands or angle
+                    // brackets in Name, Info or InterpretAs stay inside their attribute.
+                    values.Append("<si:put_response_value  name=\"" + System.Security.SecurityElement.Escape(r.Name) + "\" code=\"" + r.Code + "\" info=\"" + System.Security.SecurityElement.Escape(r.Info) + "\" " + makeSubcodeString(r) + makeSubcodeInfoString(r) + (r.InterpretAs != null ? "interpretAs=\"" + System.Security.SecurityElement.Escape(r.InterpretAs) + "\" " : "") + "/>\n");
                 }
                 values.Append("</si:values>");
                 // The trimmed text is signed, while the untrimmed text is embedded; both come from
