@@ -179,7 +179,9 @@ namespace com.hp.siam {
             State.logger.verbose("in toSiamDirectives()");
             List<SiamDirective> directives = new List<SiamDirective>();
             foreach (XmlNode node in nodes) {
-                switch(node.Name) {
+                // Named with the prefix that ns gives the node's namespace, whatever prefix the
+                // document itself uses.
+                switch(ns.LookupPrefix(node.NamespaceURI) + ":" + node.LocalName) {
                     case "si:get_value":
                         directives.Add(SiamDirective.Create(node, SiamRequestDirectiveType.Get, ns));
                         break;
