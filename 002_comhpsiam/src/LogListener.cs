@@ -24,6 +24,7 @@ namespace com.hp.siam
                     object oValue = null;
                     // set the logging level, if it's present
                     oValue = key.GetValue(sLogLevelPolicyName);
+                    key.Close();
                     // Only a string value is accepted. A DWORD or any other registry type leaves
                     // the level unchanged.
                     if (oValue != null && oValue.GetType() == typeof(string))

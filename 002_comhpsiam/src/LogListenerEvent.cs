@@ -85,6 +85,7 @@ namespace com.hp.siam
                     object oValue = null;
                     // set the max size if it's present
                     oValue = key.GetValue(sLogSizePolicyName);
+                    key.Close();
                     // A missing value makes GetType throw on null, and the outer catch then skips
                     // the resize, so the null check on the next line never decides anything.
                     Type oValueType = oValue.GetType();

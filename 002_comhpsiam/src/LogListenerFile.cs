@@ -252,6 +252,7 @@ namespace com.hp.siam
                     object oValue = null;
                     // set the max file size, if it's present
                     oValue = key.GetValue(this.m_sFileSizePolicyName);
+                    key.Close();
                     // Only a DWORD is accepted; any other registry type falls back to the default.
                     if (oValue != null && oValue.GetType() == typeof(int))
                     {

@@ -70,6 +70,7 @@ namespace com.hp.siam
                     
                     // Close the stream.
                     inputStream.Close();
+                    rngCsp.Dispose();
         
                     // As an extra precaution I change the dates of the file so the
                     // original dates are hidden if you try to recover the file.
