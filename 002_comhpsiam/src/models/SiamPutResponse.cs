@@ -1,5 +1,6 @@
 using com.hp.siam.core;
 using System.Collections.Generic;
+using System.Security;
 using System.CodeDom;
 
 namespace com.hp.siam.models
@@ -40,7 +41,7 @@ namespace com.hp.siam.models
         {
             // The attribute text ends in a space so it can be concatenated directly before the
             // next attribute; empty or null info adds nothing.
-            return string.IsNullOrEmpty(r.SubcodeInfo) ? "" : string.Format("subcode_info=\"{0}\" ", System.Security.SecurityElement.Escape(r.SubcodeInfo));
+            return string.IsNullOrEmpty(r.SubcodeInfo) ? "" : string.Format("subcode_info=\"{0}\" ", SecurityElement.Escape(r.SubcodeInfo));
         }
 
         private string makeSubcodeString(SiamPutItemResponse r)
@@ -64,7 +65,7 @@ namespace com.hp.siam.models
                 {
                     // Text attribute values are XML-escaped, so quotes, ampersands or angle
                     // brackets in Name, Info or InterpretAs stay inside their attribute.
-                    values.Append("<si:put_response_value  name=\"" + System.Security.SecurityElement.Escape(r.Name) + "\" code=\"" + r.Code + "\" info=\"" + System.Security.SecurityElement.Escape(r.Info) + "\" " + makeSubcodeString(r) + makeSubcodeInfoString(r) + (r.InterpretAs != null ? "interpretAs=\"" + System.Security.SecurityElement.Escape(r.InterpretAs) + "\" " : "") + "/>\n");
+                    values.Append("<si:put_response_value  name=\"" + SecurityElement.Escape(r.Name) + "\" code=\"" + r.Code + "\" info=\"" + SecurityElement.Escape(r.Info) + "\" " + makeSubcodeString(r) + makeSubcodeInfoString(r) + (r.InterpretAs != null ? "interpretAs=\"" + SecurityElement.Escape(r.InterpretAs) + "\" " : "") + "/>\n");
                 }
                 values.Append("</si:values>");
                 // The trimmed text is signed, while the untrimmed text is embedded; both come from
