@@ -268,9 +268,8 @@ namespace com.hp.siam
                     iMaxFileSize = iDefaultFileSize;
                 }
             }
-            catch (Exception loglevelex)
+            catch (Exception)
             {
-                string test = loglevelex.Message;
                 iMaxFileSize = iDefaultFileSize;
             }
         }
