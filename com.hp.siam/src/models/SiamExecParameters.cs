@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace com.hp.siam.models
 {
@@ -15,7 +16,7 @@ namespace com.hp.siam.models
             }
             // With equal counts, every item of this occurring as often in other means the lists
             // hold the same items, so [a,a,b] and [a,b,b] are unequal either way round.
-            return Count == other.Count && !System.Linq.Enumerable.Any(this, p => System.Linq.Enumerable.Count(this, q => q == p) != System.Linq.Enumerable.Count(other, q => q == p));
+            return Count == other.Count && !this.Any(p => this.Count(q => q == p) != other.Count(q => q == p));
         }
 
         public override bool Equals(object obj)
