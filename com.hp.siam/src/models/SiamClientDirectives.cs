@@ -130,9 +130,9 @@ namespace com.hp.siam.models
             sb.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n");
 
             // root tag
-            sb.Append("<si:" + tag + " xmlns:si=\"http://frameworks.example/siam\" " +
+            sb.Append("<si:" + tag + " xmlns:si=\"" + State.SiamNamespace + "\" " +
                                      "xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" " +
-                                     "xsi:schemaLocation=\"http://frameworks.example/siam siam.xsd\">\n");
+                                     "xsi:schemaLocation=\"" + State.SiamNamespace + " siam.xsd\">\n");
             sb.Append("<si:header/>\n");
 
             // <security>
