@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Text;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
-using com.hp.siam;
 
 namespace com.hp.siam {
 

@@ -1,5 +1,4 @@
 using com.hp.siam.core;
-using System.CodeDom;
 namespace com.hp.siam.models
 {
     /// <summary>

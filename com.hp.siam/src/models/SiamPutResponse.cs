@@ -1,7 +1,6 @@
 using com.hp.siam.core;
 using System.Collections.Generic;
 using System.Security;
-using System.CodeDom;
 
 namespace com.hp.siam.models
 {
