@@ -29,7 +29,7 @@ namespace com.hp.siam {
 		private const string CLASS_PASSWORD = "HPBIOS_BIOSPassword";
 		private const string CLASS_STRING = "HPBIOS_BIOSString";
 
-		private const string ISSET_BIOSPASSWORD_QUERY_FMT = "SELECT * FROM HPBIOS_BIOSPassword where Name = 'Setup Password'";
+		private const string ISSET_BIOSPASSWORD_QUERY = "SELECT * FROM HPBIOS_BIOSPassword where Name = 'Setup Password'";
 
         private static string m_sEncodedBAP = "";
 
@@ -98,7 +98,7 @@ namespace com.hp.siam {
  
             try
             {         
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(PUBLIC_WMI_NAMESPACE, ISSET_BIOSPASSWORD_QUERY_FMT);
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(PUBLIC_WMI_NAMESPACE, ISSET_BIOSPASSWORD_QUERY);
 
                 State.logger.verbose("After instantiation of ManagementObjectSearcher object");
 
