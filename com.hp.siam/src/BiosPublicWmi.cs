@@ -294,7 +294,7 @@ namespace com.hp.siam {
 				if ( sClass == CLASS_ORDERED_LIST) {
 					uint uiSize = (uint)moSetting["Size"];
 					string[] asSplitter = ((string)moSetting["Value"]).Split(',');
-					asValues = new string[(int)uiSize];
+					asValues = new string[uiSize];
 					for ( int i=0; i < uiSize && i < asSplitter.Length; i++ ) {
 						asValues[i] = asSplitter [i];
 					}
