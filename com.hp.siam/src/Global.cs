@@ -19,14 +19,13 @@ namespace com.hp.siam{
             // The global log
             Log = new hpLog();
 
-            string v = ".v1";
             string appName = Assembly.GetExecutingAssembly().GetName().Name;
 
             Log.Listeners.Add(new LogListenerTrace(Level.Information));
             
             Log.Listeners.Add(new LogListenerFile(
                 Level.Information,
-                appName, "MinLogLevel", appName + v + ".log" ));
+                appName, "MinLogLevel", appName + ".v1.log" ));
         }
 
         private static void LogStartupInfo()
