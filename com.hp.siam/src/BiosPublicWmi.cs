@@ -637,12 +637,12 @@ namespace com.hp.siam {
                 { 33, "Config file contains no settings or they are commented out."},
 
 		//Our internal error codes
-                { -1, "-1 No WMI ManagementObject found for the setting"},
-                { -2, "-2 Caller's output variable does not match the type of the requested setting"},
-                { -3, "-3 Could not find instance of HPBIOS_BIOSSettingInteface"},
-                { -4, "-4 Could not find the BiosConfigUtility to set BIOS setting"},
-                { -5, "-5 BiosConfigUtility is not validly signed by HP"},
-                { -6, "-6 Exception caught while querying for WMI data -- check logs for details"}
+                { (int)INTERNAL_ERRROR.NoWMIMgmtObj, "-1 No WMI ManagementObject found for the setting"},
+                { (int)INTERNAL_ERRROR.WrongVarType, "-2 Caller's output variable does not match the type of the requested setting"},
+                { (int)INTERNAL_ERRROR.MissingInterface, "-3 Could not find instance of HPBIOS_BIOSSettingInteface"},
+                { (int)INTERNAL_ERRROR.MissingBCU, "-4 Could not find the BiosConfigUtility to set BIOS setting"},
+                { (int)INTERNAL_ERRROR.UnsignedBCU, "-5 BiosConfigUtility is not validly signed by HP"},
+                { (int)INTERNAL_ERRROR.MgmtException, "-6 Exception caught while querying for WMI data -- check logs for details"}
 
              };
 
@@ -726,12 +726,12 @@ namespace com.hp.siam {
                 { 32, ItemDispositionCode.FailedOther},
                 { 33, ItemDispositionCode.FailedOther},
 	        //Our internal error codes
-                { -1, ItemDispositionCode.FailedItemNotKnown},
-                { -2, ItemDispositionCode.FailedIncorrectType},
-                { -3, ItemDispositionCode.FailedWriteNotAllowed},
-                { -4, ItemDispositionCode.FailedSystemError},
-                { -5, ItemDispositionCode.FailedSystemError},
-                { -6, ItemDispositionCode.FailedSystemError} 
+                { (int)INTERNAL_ERRROR.NoWMIMgmtObj, ItemDispositionCode.FailedItemNotKnown},
+                { (int)INTERNAL_ERRROR.WrongVarType, ItemDispositionCode.FailedIncorrectType},
+                { (int)INTERNAL_ERRROR.MissingInterface, ItemDispositionCode.FailedWriteNotAllowed},
+                { (int)INTERNAL_ERRROR.MissingBCU, ItemDispositionCode.FailedSystemError},
+                { (int)INTERNAL_ERRROR.UnsignedBCU, ItemDispositionCode.FailedSystemError},
+                { (int)INTERNAL_ERRROR.MgmtException, ItemDispositionCode.FailedSystemError} 
 			};
 
 			if (!mapping.TryGetValue(iStatusCode, out dispCode)) {
